@@ -1,0 +1,5 @@
+public enum FreeToyType
+{
+    Feather,
+    YellowChick,
+}

@@ -1,0 +1,5 @@
+public enum TrackPointType
+{
+    MainFreeToy,
+    ScorePanelFreeToy,
+}

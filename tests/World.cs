@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Gives each test a fresh game: an empty save folder, no live objects and no singletons.
+/// </summary>
+public static class World
+{
+    public static void Reset()
+    {
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString());
+        EngineLoop.Clear();
+        foreach (var type in typeof(PlayerData).Assembly.GetTypes())
+        {
+            for (var t = type.BaseType; t != null; t = t.BaseType)
+            {
+                if (t.IsGenericType && t.GetGenericArguments()[0] == type)
+                {
+                    t.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, null);
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Runs the action and returns what it logged.
+    /// </summary>
+    public static string Log(Action action)
+    {
+        var old = Console.Out;
+        var writer = new StringWriter();
+        Console.SetOut(writer);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(old);
+        }
+
+        return writer.ToString();
+    }
+}
