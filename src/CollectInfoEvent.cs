@@ -10,6 +10,10 @@ public static class CollectInfoEvent
         FirstPlayGameAndStart,
         ReYun,
         PlayerArriveNewCity,
+        UI_Rank,
+        Level_Reborn_ADClick,
+        Level_Reborn_AD,
+        Level_Reborn_Money,
     }
 
     public enum TrackType

@@ -28,6 +28,24 @@ public static class World
     }
 
     /// <summary>
+    /// Boots the game as the start scene does: GameStart, then its first frame.
+    /// </summary>
+    public static void Start()
+    {
+        Reset();
+        new GameObject("GameStart").AddComponent<GameStart>();
+        EngineLoop.Step(0.02f);
+    }
+
+    public static void Wait(float seconds)
+    {
+        for (; seconds > 1e-4f; seconds -= 0.02f)
+        {
+            EngineLoop.Step(Math.Min(0.02f, seconds));
+        }
+    }
+
+    /// <summary>
     /// Runs the action and returns what it logged.
     /// </summary>
     public static string Log(Action action)

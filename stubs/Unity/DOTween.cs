@@ -219,7 +219,7 @@ namespace DG.Tweening
 
         internal static T Play<T>(T tween) where T : Tween
         {
-            if (instance == null || instance.gameObject.destroyed)
+            if (instance == null || !GameObject.scene.Contains(instance.gameObject))
             {
                 instance = new GameObject("[DOTween]").AddComponent<TweenRunner>();
             }

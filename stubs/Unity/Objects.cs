@@ -25,6 +25,9 @@ namespace UnityEngine
             return original is GameObject ? copy as T : copy.GetComponent(original.GetType()) as T;
         }
 
+        public static Object[] FindObjectsOfType(Type type) =>
+            GameObject.scene.SelectMany(go => go.components).Where(type.IsInstanceOfType).ToArray();
+
         public static void Destroy(Object obj)
         {
             if (obj is GameObject go)
@@ -42,6 +45,7 @@ namespace UnityEngine
 
     public class GameObject : Object
     {
+        internal static readonly List<GameObject> scene = new List<GameObject>();
         internal readonly List<Component> components = new List<Component>();
         internal readonly bool isAsset;
         internal JObject prefabSpec;
@@ -53,6 +57,10 @@ namespace UnityEngine
             isAsset = Resources.loadingAsset;
             transform = new RectTransform();
             Attach(transform);
+            if (!isAsset)
+            {
+                scene.Add(this);
+            }
         }
 
         public Transform transform { get; }
@@ -91,6 +99,7 @@ namespace UnityEngine
         internal void MarkDestroyed()
         {
             destroyed = true;
+            scene.Remove(this);
             foreach (var behaviour in components.OfType<MonoBehaviour>())
             {
                 EngineLoop.behaviours.Remove(behaviour);
@@ -192,7 +201,12 @@ namespace UnityEngine
     {
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 
-        public static void Clear() => behaviours.Clear();
+        public static void Clear()
+        {
+            behaviours.Clear();
+            GameObject.scene.Clear();
+            DG.Tweening.TweenRunner.running.Clear();
+        }
 
         public static void Step(float deltaTime)
         {

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
@@ -60,7 +61,7 @@ namespace UnityEngine
 
         private static void Wire(Component component, JObject spec)
         {
-            foreach (var field in component.GetType().GetFields())
+            foreach (var field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
             {
                 var value = spec?[field.Name];
                 var type = field.FieldType;

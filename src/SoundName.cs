@@ -1,0 +1,6 @@
+public enum SoundName
+{
+    ButtonClick,
+    Reward,
+    CountDown,
+}
