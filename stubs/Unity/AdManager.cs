@@ -8,7 +8,8 @@ namespace MyGameAnalytics
     {
         RebornPanelStart,
         RebornPanelEnd,
-        VideoReborn
+        VideoReborn,
+        VideoTips
     }
 
     public class AdManager
