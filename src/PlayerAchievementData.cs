@@ -57,6 +57,27 @@ public class PlayerAchievementData : IJsonData<PlayerAchievementData>
         achievementData.countDic[type] = count;
     }
 
+    /// <summary>
+    /// Claims the type's next level and adds its experience. Reaching the level's threshold raises
+    /// Level and carries the rest; at the top level experience keeps adding up.
+    /// </summary>
+    public void Claim(string type, int experience)
+    {
+        achievementData.levelDic[type] = GetLevel(type) + 1;
+        int threshold = AchievementExperienceData.Instance.GetExperience(Level);
+        if (Experience + experience >= threshold && Level < AchievementExperienceData.Instance.GetDataRow())
+        {
+            Experience += experience - threshold;
+            Level++;
+        }
+        else
+        {
+            Experience += experience;
+        }
+
+        SaveData();
+    }
+
     public void SaveData()
     {
         SaveData(JsonConvert.SerializeObject(achievementData));
