@@ -1,0 +1,5 @@
+public enum ENUM_TASKPAGE_TYPE
+{
+    NORMAL,
+    EXTEND,
+}
