@@ -89,6 +89,7 @@ public class AchievementPageTests
 
         city.ClaimOnClick();
         Assert.Equal(10, Data.Experience);
+        PlayerData.Instance.SaveData();
         Assert.Equal((2, 1), (new PlayerAchievementData().Level, new PlayerAchievementData().GetLevel("CityUpgradeCount")));
     }
 
