@@ -8,9 +8,19 @@ namespace MiniJSON
 {
     public static class Json
     {
+        /// <summary>
+        /// As MiniJSON, text that does not parse gives null.
+        /// </summary>
         public static object Deserialize(string json)
         {
-            return json == null ? null : Convert(JToken.Parse(json));
+            try
+            {
+                return json == null ? null : Convert(JToken.Parse(json));
+            }
+            catch (JsonReaderException)
+            {
+                return null;
+            }
         }
 
         public static string Serialize(object obj)
