@@ -35,6 +35,8 @@ while ((line = Console.ReadLine()) != null)
                 for (float t = float.Parse(words[1]); t > 1e-4f; t -= frame)
                 {
                     EngineLoop.Step(Math.Min(frame, t));
+                    // Frames keep real time, as a player's do, so server replies arrive within a wait.
+                    System.Threading.Thread.Sleep(TimeSpan.FromSeconds(Math.Min(frame, t)));
                 }
 
                 break;
