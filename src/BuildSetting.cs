@@ -2,12 +2,15 @@ using Newtonsoft.Json;
 using UnityEngine;
 
 /// <summary>
-/// 打包设置: Resources/BuildSetting.json.
+/// 打包配置, read from Resources/BuildSetting.json.
 /// </summary>
-public class BuildSetting
+public class BuildSetting : SingletonBase<BuildSetting>
 {
-    public static BuildSetting Instance { get; } = JsonConvert.DeserializeObject<BuildSetting>(Resources.Load<TextAsset>("BuildSetting").text);
-
     public bool isOpenFreeToy;
     public string serverUrl;
+
+    public BuildSetting()
+    {
+        JsonConvert.PopulateObject(Resources.Load<TextAsset>("BuildSetting").text, this);
+    }
 }
