@@ -34,9 +34,10 @@ while ((line = Console.ReadLine()) != null)
             case "wait":
                 for (float t = float.Parse(words[1]); t > 1e-4f; t -= frame)
                 {
-                    EngineLoop.Step(Math.Min(frame, t));
+                    float step = Math.Min(frame, t);
+                    EngineLoop.Step(step);
                     // Frames keep real time, as a player's do, so server replies arrive within a wait.
-                    System.Threading.Thread.Sleep(TimeSpan.FromSeconds(Math.Min(frame, t)));
+                    System.Threading.Thread.Sleep(TimeSpan.FromSeconds(step));
                 }
 
                 break;

@@ -49,7 +49,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal readonly bool isAsset;
         internal JObject prefabSpec;
-        internal bool destroyed;
 
         public GameObject(string name = "New Game Object")
         {
@@ -98,7 +97,6 @@ namespace UnityEngine
 
         internal void MarkDestroyed()
         {
-            destroyed = true;
             scene.Remove(this);
             foreach (var behaviour in components.OfType<MonoBehaviour>())
             {
