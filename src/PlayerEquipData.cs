@@ -163,8 +163,8 @@ public class PlayerEquipData : IJsonData<PlayerEquipData>
 
     public int GetWingLevel(int wingId)
     {
-        // Unlike GetPlaneLevel, there is no guard for ids below 1.
-        return equipData.wingList[wingId - 1].level;
+        // As GetPlaneLevel, ids below 1 return -1, meaning locked.
+        return wingId < 1 ? -1 : equipData.wingList[wingId - 1].level;
     }
 
     public void AddWingLevel(int wingId, int levelCount = 1)

@@ -214,7 +214,7 @@ public class RankPanel : BasePanel
         // on the network view.
         try
         {
-            int error = (int) dictionary["error"];
+            int error = (int) (long) dictionary["error"];
             if (error == 0)
             {
                 //积分上报成功
@@ -242,7 +242,7 @@ public class RankPanel : BasePanel
         Dictionary<string, object> dictionary = Json.Deserialize(result) as Dictionary<string, object>;
         try
         {
-            int error = (int) dictionary["error"];
+            int error = (int) (long) dictionary["error"];
             if (error == 0)
             {
                 HideNetContent();

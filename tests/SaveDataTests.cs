@@ -124,6 +124,7 @@ public class SaveDataTests
         Assert.False(equip.UnLockPlane(1));
         Assert.False(equip.UnLockPlane(9));
         Assert.Equal(-1, equip.GetPlaneLevel(0));
+        Assert.False(equip.UnLockWing(0));
         equip.AddPlaneLevel(1, 1);
         equip.AddPlaneLevel(2, 3);
         equip.AddWingLevel(3, 2);

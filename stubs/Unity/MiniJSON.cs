@@ -37,7 +37,7 @@ namespace MiniJSON
                 case JTokenType.Array:
                     return token.Select(Convert).ToList();
                 case JTokenType.Integer:
-                    return token.Value<int>();
+                    return token.Value<long>();
                 case JTokenType.Float:
                     return token.Value<double>();
                 case JTokenType.String:
