@@ -121,8 +121,8 @@ public class AchievementPage : BasePage
 
     /// <summary>
     /// Slides every sibling from TransformIndex down up by one row (260 units, the row height used
-    /// in Init), staggered 0.05 s apart. The layout group is re-enabled only after the last delay,
-    /// so it does not snap rows while they move.
+    /// in Init), staggered 0.05 s apart. The layout group is re-enabled only after the last row's
+    /// move, so it does not snap rows while they move.
     /// </summary>
     public void ComplementAnim(int TransformIndex)
     {
@@ -142,9 +142,9 @@ public class AchievementPage : BasePage
         }
 
         Sequence seq = DOTween.Sequence();
-        // The interval equals the last row's start delay, so re-layout and index refresh come
-        // after the last row starts its 0.15 s move. Example: 4 rows below give 0.20 s.
-        seq.AppendInterval(tweenTime);
+        // The interval is the last row's start delay plus its 0.15 s move, so re-layout and index
+        // refresh come after the last row lands. Example: 4 rows below give 0.35 s.
+        seq.AppendInterval(tweenTime + 0.15f);
         seq.OnComplete(() =>
         {
             itemContent.GetComponent<VerticalLayoutGroup>().enabled = true;
@@ -280,13 +280,13 @@ public class AchievementPage : BasePage
             item.Init(i + 1);
             achievementItems.Add(item);
         }
+        // Taking lastLevel before the first SetData keeps the level-up scale pulse from playing on
+        // first open.
+        lastLevel = PlayerAchievementData.Instance.Level;
         SetData();
         //监听数据改变
         PlayerAchievementData.Instance.LevelChange += DataChangeEvent;
         PlayerAchievementData.Instance.ExperienceChange += DataChangeEvent;
-        // Taking lastLevel after the first SetData keeps the level-up scale pulse from playing on
-        // first open.
-        lastLevel = PlayerAchievementData.Instance.Level;
 
     }
     //数据发生改变
