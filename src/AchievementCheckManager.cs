@@ -5,7 +5,7 @@ public class AchievementCheckManager : SingletonBase<AchievementCheckManager>
 {
     public void Check(AchievementType type, int value)
     {
-        PlayerAchievementData achievementData = SingletonBase<PlayerAchievementData>.Instance;
+        PlayerAchievementData achievementData = PlayerAchievementData.Instance;
         string typeName = type.ToString();
         int count = achievementData.GetCount(typeName);
         achievementData.SetCount(typeName, type == AchievementType.MaxScore ? System.Math.Max(count, value) : count + value);

@@ -5,6 +5,6 @@ public class DailyTaskCheckManager : SingletonBase<DailyTaskCheckManager>
 {
     public void Check(DailyTaskType type, int count)
     {
-        SingletonBase<PlayerDailyTaskData>.Instance.AddTaskCountId((int)type, count);
+        PlayerDailyTaskData.Instance.AddTaskCountId((int)type, count);
     }
 }

@@ -199,7 +199,7 @@ public class PlayerData : IJsonData<PlayerData>
             // Renaming these enum members breaks the parse.
             int machineIndex = int.Parse(propType.ToString().Substring(11, 1));
             int clipIndex = int.Parse(propType.ToString().Substring(13, 1));
-            SingletonBase<PlayerEquipData>.Instance.AddPlaneClip(machineIndex, clipIndex);
+            PlayerEquipData.Instance.AddPlaneClip(machineIndex, clipIndex);
         }
         else if ((propType >= PropType.WING_CLIP_1_1 && propType <= PropType.WING_CLIP_3_3))
         {
@@ -207,7 +207,7 @@ public class PlayerData : IJsonData<PlayerData>
             // and 2 at offset 12.
             int machineIndex = int.Parse(propType.ToString().Substring(10, 1));
             int clipIndex = int.Parse(propType.ToString().Substring(12, 1));
-            SingletonBase<PlayerEquipData>.Instance.AddWingClip(machineIndex, clipIndex);
+            PlayerEquipData.Instance.AddWingClip(machineIndex, clipIndex);
         }
         else
         {
@@ -365,11 +365,11 @@ public class PlayerData : IJsonData<PlayerData>
         // and achievement checks run after all state is updated, so they see the new values.
         ScoreMultiple += 1;
         playerData.cityInfo.CurCityUpgradeCount++;
-        SingletonBase<DailyTaskCheckManager>.Instance.Check(DailyTaskType.CityUpgrade, 1);
-        SingletonBase<TaskCheckManager>.Instance.Check(TaskType.CityUpgrade, 0);
-        SingletonBase<TaskCheckManager>.Instance.Check(TaskType.CityMaxUpgrade, 0);
-        SingletonBase<AchievementCheckManager>.Instance.Check(AchievementType.MaxScore, ScoreMultiple);
-        SingletonBase<AchievementCheckManager>.Instance.Check(AchievementType.CityUpgradeCount, 1);
+        DailyTaskCheckManager.Instance.Check(DailyTaskType.CityUpgrade, 1);
+        TaskCheckManager.Instance.Check(TaskType.CityUpgrade, 0);
+        TaskCheckManager.Instance.Check(TaskType.CityMaxUpgrade, 0);
+        AchievementCheckManager.Instance.Check(AchievementType.MaxScore, ScoreMultiple);
+        AchievementCheckManager.Instance.Check(AchievementType.CityUpgradeCount, 1);
     }
 
     #endregion
@@ -494,7 +494,7 @@ public class PlayerData : IJsonData<PlayerData>
         ScoreRecordChange = null;
         MonsterChange = null;
         // Also clears the task data events, so one call detaches listeners from both.
-        SingletonBase<PlayerTaskData>.Instance.ClearEvent();
+        PlayerTaskData.Instance.ClearEvent();
     }
 
     #region 保存
@@ -503,20 +503,20 @@ public class PlayerData : IJsonData<PlayerData>
     {
         // The quit time is stamped before serializing, so the offline-drop time is written in this
         // same save.
-        SingletonBase<PlayerData>.Instance.LastQuitTime = DateTime.Now;
+        PlayerData.Instance.LastQuitTime = DateTime.Now;
 
         SaveData(JsonConvert.SerializeObject(playerData));
         // Saves every other player data singleton too. Calling this alone persists the whole
         // profile.
-        SingletonBase<PlayerEquipData>.Instance.SaveData();
-        SingletonBase<PlayerAchievementData>.Instance.SaveData();
-        SingletonBase<PlayerTaskData>.Instance.SaveData();
-        SingletonBase<PlayerSettingData>.Instance.SaveData();
-        SingletonBase<PlayerGuideData>.Instance.SaveData();
-        SingletonBase<PlayerDailyTaskData>.Instance.SaveData();
-        SingletonBase<PlayerTreasureData>.Instance.SaveData();
-        SingletonBase<PlayerFreeToyData>.Instance.SaveData();
-        SingletonBase<PlayerCashTurnTableData>.Instance.SaveData();
+        PlayerEquipData.Instance.SaveData();
+        PlayerAchievementData.Instance.SaveData();
+        PlayerTaskData.Instance.SaveData();
+        PlayerSettingData.Instance.SaveData();
+        PlayerGuideData.Instance.SaveData();
+        PlayerDailyTaskData.Instance.SaveData();
+        PlayerTreasureData.Instance.SaveData();
+        PlayerFreeToyData.Instance.SaveData();
+        PlayerCashTurnTableData.Instance.SaveData();
     }
 
     #endregion

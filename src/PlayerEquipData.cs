@@ -240,8 +240,8 @@ public class PlayerEquipData : IJsonData<PlayerEquipData>
     /// </summary>
     public bool HasClipUnLock()
     {
-        List<string> canDrawClipIDs = SingletonBase<EquipClipData>.Instance.CanDrawIds();
-        List<MachineInfo> planeList = SingletonBase<PlayerEquipData>.Instance.equipData.planeList; //获得飞机列表
+        List<string> canDrawClipIDs = EquipClipData.Instance.CanDrawIds();
+        List<MachineInfo> planeList = PlayerEquipData.Instance.equipData.planeList; //获得飞机列表
         List<MachineInfo> wingList;
         for (int i = 0; i < planeList.Count; i++) //去除已经拥有的飞机零件id
         {
@@ -253,7 +253,7 @@ public class PlayerEquipData : IJsonData<PlayerEquipData>
                     // Parts are matched by an index string of machine number followed by part
                     // number. For example, plane 2 part 3 is "23". Ids up to 16 are plane parts
                     // and higher ids are wing parts.
-                    if (SingletonBase<EquipClipData>.Instance.GetIndex(clipID) ==
+                    if (EquipClipData.Instance.GetIndex(clipID) ==
                         $"{i + 1}{planeList[i].clipList[j]}" && clipID <= 16)
                     {
                         // Removing while indexing forward shifts the next element into slot k, and
@@ -264,7 +264,7 @@ public class PlayerEquipData : IJsonData<PlayerEquipData>
             }
         }
 
-        wingList = SingletonBase<PlayerEquipData>.Instance.equipData.wingList;
+        wingList = PlayerEquipData.Instance.equipData.wingList;
         for (int i = 0; i < wingList.Count; i++)
         {
             for (int j = 0; j < wingList[i].clipList.Count; j++)
@@ -272,7 +272,7 @@ public class PlayerEquipData : IJsonData<PlayerEquipData>
                 for (int k = 0; k < canDrawClipIDs.Count; k++)
                 {
                     int clipID = int.Parse(canDrawClipIDs[k]);
-                    if (SingletonBase<EquipClipData>.Instance.GetIndex(clipID) ==
+                    if (EquipClipData.Instance.GetIndex(clipID) ==
                         $"{i + 1}{wingList[i].clipList[j]}" && clipID > 16)
                     {
                         canDrawClipIDs.Remove(canDrawClipIDs[k]);

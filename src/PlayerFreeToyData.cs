@@ -53,8 +53,8 @@ public class PlayerFreeToyData : IJsonData<PlayerFreeToyData>
         {
             freeToyData.drawCount = value;
             // Both red-dot track points turn on while draws remain above 0, and off at 0 or below.
-            SingletonMonoBehaviour<TrackPointMgr>.Instance.SetTrackPoint(TrackPointType.MainFreeToy, freeToyData.drawCount > 0);
-            SingletonMonoBehaviour<TrackPointMgr>.Instance.SetTrackPoint(TrackPointType.ScorePanelFreeToy,
+            TrackPointMgr.Instance.SetTrackPoint(TrackPointType.MainFreeToy, freeToyData.drawCount > 0);
+            TrackPointMgr.Instance.SetTrackPoint(TrackPointType.ScorePanelFreeToy,
                 freeToyData.drawCount > 0);
         } 
     }

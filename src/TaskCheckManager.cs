@@ -5,8 +5,8 @@ public class TaskCheckManager : SingletonBase<TaskCheckManager>
 {
     public void Check(TaskType type, int count)
     {
-        PlayerData playerData = SingletonBase<PlayerData>.Instance;
+        PlayerData playerData = PlayerData.Instance;
         int progress = type == TaskType.CityUpgrade ? playerData.GetCityTotalLevel() : playerData.MaxCityIndex + 1;
-        SingletonBase<PlayerTaskData>.Instance.SetTaskProgress(type, progress);
+        PlayerTaskData.Instance.SetTaskProgress(type, progress);
     }
 }
