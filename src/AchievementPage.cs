@@ -213,13 +213,13 @@ public class AchievementPage : BasePage
         scrollRect.verticalNormalizedPosition = 1;//回到最顶端
 
         //播放动画
-        int num = itemContent.childCount;
+        int childCount = itemContent.childCount;
         // Entry tweens run only while the page is active in the hierarchy, so starting a tween on
         // an inactive page is avoided.
         if (gameObject.activeInHierarchy)
         {
             float startTime = 0f;
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < childCount; i++)
             {
                 startTime += 0.05f;
                 //进来动画

@@ -144,11 +144,9 @@ public class RankPanel : BasePanel
         nextDanImage.sprite = AtlasManager.Instance.GetSprite(AtlasType.UIAtlas, nextDanName);
         nextDanImage.SetNativeSize();
 
-        int num = DanData.Instance.GetScore(nextDanIndex);
-        nextScoreText.text = num.ToString();
+        nextScoreText.text = DanData.Instance.GetScore(nextDanIndex).ToString();
 
-        string str = DanData.Instance.GetName(nextDanIndex);
-        descText.text = descStr.Replace("N", str);
+        descText.text = descStr.Replace("N", DanData.Instance.GetName(nextDanIndex));
 
         // Only ranks 1 to 3 get a medal sprite. Every other value, -1 included, falls back to the
         // rank text.
@@ -246,14 +244,14 @@ public class RankPanel : BasePanel
             if (error == 0)
             {
                 HideNetContent();
-                List<object> result2 = dictionary["ranks"] as List<object>;
+                List<object> rankList = dictionary["ranks"] as List<object>;
                 userDataList.Clear();
-                for (int i = 0; i < result2.Count; i++)
+                for (int i = 0; i < rankList.Count; i++)
                 {
                     // Each row is re-serialized with MiniJSON and then mapped by Newtonsoft, so
                     // UserData field names must match the JSON keys.
                     UserData userData =
-                        JsonConvert.DeserializeObject<UserData>(Json.Serialize(result2[i]));
+                        JsonConvert.DeserializeObject<UserData>(Json.Serialize(rankList[i]));
                     userDataList.Add(userData);
                 }
 

@@ -73,10 +73,10 @@ public class RebornPanel : BasePanel
         circleBgEff.color = new Color(255, 255, 255, 0);
 
         // The tier comes from the higher of this run's score and the saved record.
-        int old = Mathf.RoundToInt(GameData.Instance.ScoreCount);
-        int curScore = Mathf.RoundToInt(PlayerData.Instance.ScoreRecord);
+        int curScore = Mathf.RoundToInt(GameData.Instance.ScoreCount);
+        int oldScore = PlayerData.Instance.ScoreRecord;
 
-        int curDanLevel = DanData.Instance.GetDanIndex(Mathf.Max(old, curScore));
+        int curDanLevel = DanData.Instance.GetDanIndex(Mathf.Max(curScore, oldScore));
 
         if (curDanLevel < DanData.Instance.GetIDList().Count)
         {
@@ -136,9 +136,9 @@ public class RebornPanel : BasePanel
         {
             if (isSuccess)
             {
-                RoadBase c = CreateSectionManager.Instance.GetCurRoad();
+                RoadBase curRoad = CreateSectionManager.Instance.GetCurRoad();
                 CollectInfoEvent.SendEvent(CollectInfoEvent.EventType.Level_Reborn_AD, "Level",
-                    (PlayerData.Instance.CurCityIndex + 1).ToString(), "SectionID", c.sectionId.ToString());
+                    (PlayerData.Instance.CurCityIndex + 1).ToString(), "SectionID", curRoad.sectionId.ToString());
                 OnCloseClick();
 
                 //开启几率出发玩法
@@ -203,9 +203,9 @@ public class RebornPanel : BasePanel
             PlayerData.Instance.ReducePropNum(PropType.Jewel, curPrice);
             PlayerData.Instance.playerData.rebornInfo.costRebornTime++;
             PlayerController.Instance.Reborn();
-            RoadBase c = CreateSectionManager.Instance.GetCurRoad();
+            RoadBase curRoad = CreateSectionManager.Instance.GetCurRoad();
             CollectInfoEvent.SendEvent(CollectInfoEvent.EventType.Level_Reborn_Money, "Level",
-                (PlayerData.Instance.CurCityIndex + 1).ToString(), "SectionID", c.sectionId.ToString());
+                (PlayerData.Instance.CurCityIndex + 1).ToString(), "SectionID", curRoad.sectionId.ToString());
             OnCloseClick();
         }
 

@@ -88,18 +88,17 @@ public class RewardItem : MonoBehaviour
 }
 
 /// <summary>
-/// Holds one prop id and one count, whatever the field names say. CloseOnClick shows it through the
-/// single-item InitData.
+/// Holds one prop id and one count. CloseOnClick shows it through the single-item InitData.
 /// </summary>
 public class RewardQueue
 {
-    public int propTypeArr;
-    public int propCountArr;
+    public int propType;
+    public int propCount;
 
-    public RewardQueue(int propTypeArr, int propCountArr)
+    public RewardQueue(int propType, int propCount)
     {
-        this.propTypeArr = propTypeArr;
-        this.propCountArr = propCountArr;
+        this.propType = propType;
+        this.propCount = propCount;
     }
 }
 
@@ -209,7 +208,7 @@ public class RewardPanel : BasePanel
         if (rewardQuenes.Count > 0)
         {
             RewardQueue temp = rewardQuenes.Dequeue();
-            InitData(temp.propTypeArr, temp.propCountArr);
+            InitData(temp.propType, temp.propCount);
         }
         else
         {
